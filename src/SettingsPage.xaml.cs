@@ -66,7 +66,10 @@ namespace zMWebBrowser8
 
         private void LoadUnloadChkBox_Checked(object sender, RoutedEventArgs e)
         {
-            throw new NotImplementedException("LoadUnload Button not yet implemented");
+            if (App.currentWebOCState.CurrentSite != null)
+            {
+                App.webBrowser.Navigate(App.currentWebOCState.CurrentSite);
+            }
         }
 
         private void SetScriptEnabled_Value(object sender, RoutedEventArgs e)

@@ -328,7 +328,7 @@ namespace Phone
             {
                 var browser = (WebBrowser)element;
                 string text = Regex.Replace(System.Net.WebUtility.HtmlDecode(Regex.Replace(browser.SaveToString() ?? string.Empty, "<[^>]*>", " ")), @"\s+", " ").Trim();
-                return label + browser.ActualWidth + "x" + browser.ActualHeight + " " + browser.Source + (text.Length > 0 ? "\n  " + text : string.Empty);
+                return label + browser.ActualWidth + "x" + browser.ActualHeight + (browser.Source != null ? " " + browser.Source : string.Empty) + (text.Length > 0 ? "\n  " + text : string.Empty);
             }
             return null;
         }

@@ -76,7 +76,8 @@ namespace Microsoft.Phone.Controls
 
         public void Navigate(Uri uri)
         {
-            if (Load(uri, false))
+            // Loading the page shown again takes no new place in the history.
+            if (Load(uri, false) && (current < 0 || history[current] != uri))
             {
                 history.RemoveRange(current + 1, history.Count - current - 1);
                 history.Add(uri);
