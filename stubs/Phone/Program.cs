@@ -2,6 +2,7 @@
 // on the stand-in runtime as the phone does, prints the screen, and plays the user's finger from the
 // commands on standard input (tap, type, enter, select, back, rotate, start, resume).
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.IsolatedStorage;
 using System.Linq;
@@ -83,11 +84,11 @@ namespace Phone
 
         /// <summary>
         /// Runs the input and then the dispatcher's queue; an exception goes to Application.UnhandledException,
-        /// and ends the phone when the app leaves it unhandled.
+        /// and ends the phone when the app leaves it unhandled. False when the input says so.
         /// </summary>
         private static bool Run(Func<bool> input)
         {
-            bool result = false;
+            bool result = true;
             try
             {
                 result = input();
@@ -226,7 +227,7 @@ namespace Phone
             return found;
         }
 
-        private static System.Collections.Generic.IEnumerable<FrameworkElement> Elements(FrameworkElement element)
+        private static IEnumerable<FrameworkElement> Elements(FrameworkElement element)
         {
             yield return element;
             var children = element is Panel ? ((Panel)element).Children.Cast<UIElement>()
@@ -320,9 +321,9 @@ namespace Phone
             if (element is ListBox)
             {
                 var list = (ListBox)element;
-                var items = (list.ItemsSource ?? new object[0]).Cast<object>().Select(item => (item == list.SelectedItem ? "  > " : "    ")
+                IEnumerable<string> items = (list.ItemsSource ?? new object[0]).Cast<object>().Select(item => "\n" + (item == list.SelectedItem ? "  > " : "    ")
                     + string.Join("  ", Elements(list.ItemTemplate.LoadContent(item)).OfType<TextBlock>().Select(text => text.Text)));
-                return label + "\n" + string.Join("\n", items);
+                return label.TrimEnd() + string.Concat(items);
             }
             if (element is WebBrowser)
             {

@@ -30,10 +30,7 @@ namespace System.Windows.Controls
             if (focused != this)
             {
                 focused = this;
-                if (GotFocus != null)
-                {
-                    GotFocus(this, new RoutedEventArgs());
-                }
+                GotFocus?.Invoke(this, new RoutedEventArgs());
             }
             return true;
         }
@@ -44,10 +41,7 @@ namespace System.Windows.Controls
 
         internal void RaiseKeyDown(Key key)
         {
-            if (KeyDown != null)
-            {
-                KeyDown(this, new KeyEventArgs(key));
-            }
+            KeyDown?.Invoke(this, new KeyEventArgs(key));
         }
     }
 
@@ -168,10 +162,6 @@ namespace System.Windows.Controls
 
     public class ProgressBar : Control
     {
-        public double Minimum { get; set; }
-
-        public double Maximum { get; set; }
-
         public double Value { get; set; }
     }
 
@@ -198,10 +188,7 @@ namespace System.Windows.Controls
         /// </summary>
         internal virtual void OnClick()
         {
-            if (Click != null)
-            {
-                Click(this, new RoutedEventArgs());
-            }
+            Click?.Invoke(this, new RoutedEventArgs());
         }
     }
 
@@ -224,10 +211,7 @@ namespace System.Windows.Controls
                 }
                 isChecked = value;
                 RoutedEventHandler handler = value == true ? Checked : Unchecked;
-                if (handler != null)
-                {
-                    handler(this, new RoutedEventArgs());
-                }
+                handler?.Invoke(this, new RoutedEventArgs());
             }
         }
 

@@ -35,7 +35,6 @@ namespace Microsoft.Phone.Controls
     [Flags]
     public enum PageOrientation
     {
-        None = 0,
         Portrait = 1,
         Landscape = 2,
         PortraitUp = 5,
@@ -134,10 +133,7 @@ namespace Microsoft.Phone.Controls
             XElement xaml = XamlLoader.Read(Application.Current.GetType().Assembly, parts[0].TrimStart('/'));
             if (xaml == null)
             {
-                if (NavigationFailed != null)
-                {
-                    NavigationFailed(this, new NavigationFailedEventArgs(source, new InvalidOperationException("No XAML was found at " + source)));
-                }
+                NavigationFailed?.Invoke(this, new NavigationFailedEventArgs(source, new InvalidOperationException("No XAML was found at " + source)));
                 return false;
             }
 
@@ -197,10 +193,7 @@ namespace Microsoft.Phone.Controls
             Control.focused = null;
             Content = page;
             page.OnNavigatedTo(args);
-            if (Navigated != null)
-            {
-                Navigated(this, args);
-            }
+            Navigated?.Invoke(this, args);
             page.RaiseLoaded();
         }
     }
@@ -218,8 +211,6 @@ namespace Microsoft.Phone.Shell
         }
 
         public bool IsVisible { get; set; }
-
-        public bool IsMenuEnabled { get; set; }
 
         public IList Buttons { get; private set; }
 
@@ -241,16 +232,12 @@ namespace Microsoft.Phone.Shell
 
         internal void OnClick()
         {
-            if (Click != null)
-            {
-                Click(this, EventArgs.Empty);
-            }
+            Click?.Invoke(this, EventArgs.Empty);
         }
     }
 
     public class ApplicationBarIconButton : ApplicationBarMenuItem
     {
-        public Uri IconUri { get; set; }
     }
 
     public enum IdleDetectionMode

@@ -14,14 +14,6 @@ namespace Microsoft.Phone.Controls
 {
     public class NavigatingEventArgs : EventArgs
     {
-        internal NavigatingEventArgs(Uri uri)
-        {
-            Uri = uri;
-        }
-
-        public Uri Uri { get; private set; }
-
-        public bool Cancel { get; set; }
     }
 
     public class WebBrowserNavigationException : Exception
@@ -116,12 +108,7 @@ namespace Microsoft.Phone.Controls
         /// </summary>
         private bool Load(Uri uri, bool kept)
         {
-            var navigating = new NavigatingEventArgs(uri);
-            Navigating?.Invoke(this, navigating);
-            if (navigating.Cancel)
-            {
-                return false;
-            }
+            Navigating?.Invoke(this, new NavigatingEventArgs());
 
             string page;
             if (!kept || !Cache.TryGetValue(uri, out page))

@@ -59,10 +59,7 @@ namespace System.Windows
         internal bool RaiseUnhandledException(Exception exception)
         {
             var args = new ApplicationUnhandledExceptionEventArgs(exception);
-            if (UnhandledException != null)
-            {
-                UnhandledException(this, args);
-            }
+            UnhandledException?.Invoke(this, args);
             return args.Handled;
         }
     }
@@ -103,18 +100,6 @@ namespace System.Windows
 
     public class DependencyPropertyChangedEventArgs : EventArgs
     {
-        internal DependencyPropertyChangedEventArgs(DependencyProperty property, object oldValue, object newValue)
-        {
-            Property = property;
-            OldValue = oldValue;
-            NewValue = newValue;
-        }
-
-        public DependencyProperty Property { get; private set; }
-
-        public object OldValue { get; private set; }
-
-        public object NewValue { get; private set; }
     }
 
     public class DependencyProperty
@@ -153,7 +138,7 @@ namespace System.Windows
             values[dp] = value;
             if (!Equals(oldValue, value) && dp.Metadata != null && dp.Metadata.PropertyChangedCallback != null)
             {
-                dp.Metadata.PropertyChangedCallback(this, new DependencyPropertyChangedEventArgs(dp, oldValue, value));
+                dp.Metadata.PropertyChangedCallback(this, new DependencyPropertyChangedEventArgs());
             }
         }
     }
@@ -233,10 +218,7 @@ namespace System.Windows
 
         internal void RaiseLoaded()
         {
-            if (Loaded != null)
-            {
-                Loaded(this, new RoutedEventArgs());
-            }
+            Loaded?.Invoke(this, new RoutedEventArgs());
         }
     }
 
