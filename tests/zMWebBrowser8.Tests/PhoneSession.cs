@@ -59,8 +59,8 @@ namespace zMWebBrowser8.Tests
                 UseShellExecute = false
             };
             start.Environment["XDG_DATA_HOME"] = folder;
-            start.Environment["HTTP_PROXY"] = "http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port;
-            start.Environment["NO_PROXY"] = "127.0.0.1";
+            start.Environment["http_proxy"] = "http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port;
+            start.Environment["no_proxy"] = "127.0.0.1";
             using (Process process = Process.Start(start))
             {
                 process.StandardInput.Write(string.Join("\n", commands) + "\n");
