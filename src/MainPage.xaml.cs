@@ -43,6 +43,8 @@ namespace zMWebBrowser8
         private double originalWidth;
         private double originalHeight;
         private static MainPage thisInstance;
+        private static DependencyProperty dp1;
+        private static DependencyProperty dp2;
 
         public void MainPage_OnLoaded(object sender, RoutedEventArgs e)
         {
@@ -62,7 +64,7 @@ namespace zMWebBrowser8
 
             var binding = new Binding("CanGoBack") {Source = App.webBrowser};
 
-            DependencyProperty dp1 = DependencyProperty.RegisterAttached("ListenAttachedCanGoBack",
+            dp1 = dp1 ?? DependencyProperty.RegisterAttached("ListenAttachedCanGoBack",
                                                                          typeof(object),
                                                                          typeof(Control),
                                                                          new PropertyMetadata(
@@ -72,7 +74,7 @@ namespace zMWebBrowser8
 
             var binding2 = new Binding("CanGoForward") {Source = App.webBrowser};
 
-            DependencyProperty dp2 = DependencyProperty.RegisterAttached("ListenAttachedCanGoForward",
+            dp2 = dp2 ?? DependencyProperty.RegisterAttached("ListenAttachedCanGoForward",
                                                                          typeof(object),
                                                                          typeof(Control),
                                                                          new PropertyMetadata(
@@ -281,7 +283,7 @@ namespace zMWebBrowser8
             {
                 url = "http://" + url;
             }
-            else if(!url.StartsWith("http://wwww") && !url.StartsWith("m.") && !url.StartsWith("http://"))
+            else if(!url.StartsWith("http://wwww") && !url.StartsWith("m.") && !url.StartsWith("http://", StringComparison.OrdinalIgnoreCase) && !url.StartsWith("https://", StringComparison.OrdinalIgnoreCase))
             {
                 url = "http://www." + url;
             }
@@ -492,7 +494,7 @@ namespace zMWebBrowser8
         {
             NavigationService.Navigate(
                 new Uri(@"/FavoritesPage.xaml?newfav="
-                    + App.currentWebOCState.CurrentSite, 
+                    + Uri.EscapeDataString(Convert.ToString(App.currentWebOCState.CurrentSite)), 
                         UriKind.Relative));
         }
 

@@ -60,7 +60,7 @@ namespace zMWebBrowser8
             if (selectedFav == null)
             {
                 // Navigate back to browser view and reset previous site 
-                NavigationService.Navigate(new Uri("/MainPage.xaml?url=" + App.currentWebOCState.CurrentSite, UriKind.Relative));
+                NavigationService.Navigate(new Uri("/MainPage.xaml?url=" + Uri.EscapeDataString(Convert.ToString(App.currentWebOCState.CurrentSite)), UriKind.Relative));
             }
         }
 

@@ -111,8 +111,15 @@ namespace System.Windows
 
         internal PropertyMetadata Metadata { get; private set; }
 
+        private static readonly HashSet<string> registered = new HashSet<string>();
+
         public static DependencyProperty RegisterAttached(string name, Type propertyType, Type ownerType, PropertyMetadata defaultMetadata)
         {
+            // As on the phone, a name can be registered only once on an owner type.
+            if (!registered.Add(ownerType.FullName + "." + name))
+            {
+                throw new ArgumentException("The property " + name + " is already registered on " + ownerType.FullName + ".");
+            }
             return new DependencyProperty(defaultMetadata);
         }
     }

@@ -30,9 +30,11 @@ namespace zMWebBrowser8.Tests
         {
             using (var phone = new PhoneSession())
             {
+                int closed = PhoneSession.ClosedPort();
                 string[] screens = phone.Launch("tap addressBox", "type addressBox www.site.test/w", "enter addressBox",
                     "type addressBox m.site.test/m", "enter addressBox", "type addressBox site.test/bare", "enter addressBox",
-                    "type addressBox http://plain.test/h", "enter addressBox", "tap bug report");
+                    "type addressBox http://plain.test/h", "enter addressBox", "tap bug report", "back",
+                    "type addressBox HTTP://upper.test/u", "enter addressBox", "type addressBox https://127.0.0.1:" + closed + "/s", "enter addressBox");
                 Assert.Contains("addressBox: []", screens[1]);
                 Assert.Contains("addressBox: [http://www.site.test/w]\nprogressBar1: progress 3\nwebBrowser1: 480x800 http://www.site.test/w\n"
                     + "  www.site.test/w served 1", screens[3]);
@@ -40,6 +42,8 @@ namespace zMWebBrowser8.Tests
                 Assert.Contains("webBrowser1: 480x800 http://www.site.test/bare\n", screens[7]);
                 Assert.Contains("webBrowser1: 480x800 http://plain.test/h\n", screens[9]);
                 Assert.Contains("htmlBox1: [<html><body><p>plain.test/h served 4 cookies: </p></body></html>]", screens[10]);
+                Assert.Contains("webBrowser1: 480x800 http://upper.test/u\n", screens[13]);
+                Assert.Contains("The page https://127.0.0.1:" + closed + "/s could not be opened.", screens[15]);
             }
         }
 
@@ -100,9 +104,10 @@ namespace zMWebBrowser8.Tests
         {
             using (var phone = new PhoneSession())
             {
-                string[] screens = phone.Launch("type addressBox www.site.test/fav", "enter addressBox", "tap add favorite", "back", "tap add favorite");
+                string[] screens = phone.Launch("type addressBox www.site.test/fav?a=1&b=2", "enter addressBox", "tap add favorite", "back", "tap add favorite");
                 Assert.Contains("== FavoritesPage ==", screens[3]);
-                Assert.Contains("    DComp test page  http://testhost.example/users/user3/dcomp/\n    http://www.site.test/fav  http://www.site.test/fav\n", screens[3]);
+                Assert.Contains("    DComp test page  http://testhost.example/users/user3/dcomp/\n    http://www.site.test/fav?a=1&b=2  http://www.site.test/fav?a=1&b=2\n", screens[3]);
+                Assert.Contains("webBrowser1: 480x800 http://www.site.test/fav?a=1&b=2\n", screens[4]);
                 Assert.Equal(10, screens[5].Split('\n').Count(line => line.StartsWith("    ")));
             }
         }
