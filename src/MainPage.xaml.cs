@@ -43,8 +43,8 @@ namespace zMWebBrowser8
         private double originalWidth;
         private double originalHeight;
         private static MainPage thisInstance;
-        private static DependencyProperty dp1;
-        private static DependencyProperty dp2;
+        private static DependencyProperty canGoBackProperty;
+        private static DependencyProperty canGoForwardProperty;
 
         public void MainPage_OnLoaded(object sender, RoutedEventArgs e)
         {
@@ -62,25 +62,25 @@ namespace zMWebBrowser8
                 addressBox.Text = App.currentWebOCState.CurrentSite.ToString();
             }
 
-            var binding = new Binding("CanGoBack") {Source = App.webBrowser};
+            var canGoBackBinding = new Binding("CanGoBack") {Source = App.webBrowser};
 
-            dp1 = dp1 ?? DependencyProperty.RegisterAttached("ListenAttachedCanGoBack",
+            canGoBackProperty = canGoBackProperty ?? DependencyProperty.RegisterAttached("ListenAttachedCanGoBack",
                                                                          typeof(object),
                                                                          typeof(Control),
                                                                          new PropertyMetadata(
                                                                              OnCanGoBackChanged));
 
-            App.webBrowser.SetBinding(dp1, binding);
+            App.webBrowser.SetBinding(canGoBackProperty, canGoBackBinding);
 
-            var binding2 = new Binding("CanGoForward") {Source = App.webBrowser};
+            var canGoForwardBinding = new Binding("CanGoForward") {Source = App.webBrowser};
 
-            dp2 = dp2 ?? DependencyProperty.RegisterAttached("ListenAttachedCanGoForward",
+            canGoForwardProperty = canGoForwardProperty ?? DependencyProperty.RegisterAttached("ListenAttachedCanGoForward",
                                                                          typeof(object),
                                                                          typeof(Control),
                                                                          new PropertyMetadata(
                                                                              OnCanGoForwardChanged));
 
-            App.webBrowser.SetBinding(dp2, binding2);
+            App.webBrowser.SetBinding(canGoForwardProperty, canGoForwardBinding);
         }
 
         // Parser passed querystring values if any
@@ -128,16 +128,16 @@ namespace zMWebBrowser8
             if ((e.Orientation & PageOrientation.Portrait)==PageOrientation.Portrait)
             {
                 // Show the chrome when your page is in a portrait orientation.
-                SetChromeVisibile(true, originalWidth, originalHeight);
+                SetChromeVisible(true, originalWidth, originalHeight);
             }
             else if ((e.Orientation & PageOrientation.Landscape)==PageOrientation.Landscape)
             {
                 // Hide the chrome when your page is in landscape orientation.
-                SetChromeVisibile(false, 800, 450);
+                SetChromeVisible(false, 800, 450);
             }
         }
 
-        private void SetChromeVisibile(bool visible, double controlWidth, double controlHeight)
+        private void SetChromeVisible(bool visible, double controlWidth, double controlHeight)
         {
                 WebBrowserGrid.Width = controlWidth;
                 WebBrowserGrid.Height = controlHeight;
@@ -428,13 +428,13 @@ namespace zMWebBrowser8
         private void BugReportItem_Click(object sender, EventArgs e)
         {
             // Capture Screenshot of WebBrowser
-            CaptureCurrentWebBrowerScreen();
+            CaptureCurrentWebBrowserScreen();
 
             // Navigate
             NavigationService.Navigate(new Uri("/BugReportPage.xaml", UriKind.Relative));
         }
 
-        private void CaptureCurrentWebBrowerScreen()
+        private void CaptureCurrentWebBrowserScreen()
         {
             if (App.webBrowser == null) return;
 
@@ -547,16 +547,16 @@ namespace zMWebBrowser8
         private static void OnCanGoBackChanged
             (DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var button1 = thisInstance.ApplicationBar.Buttons[0] as ApplicationBarIconButton;
-            if (button1 != null) button1.IsEnabled = App.webBrowser.CanGoBack;
+            var backButton = thisInstance.ApplicationBar.Buttons[0] as ApplicationBarIconButton;
+            if (backButton != null) backButton.IsEnabled = App.webBrowser.CanGoBack;
             
         }
 
         private static void OnCanGoForwardChanged
             (DependencyObject d, DependencyPropertyChangedEventArgs e)
         {
-            var button2 = thisInstance.ApplicationBar.Buttons[1] as ApplicationBarIconButton;
-            if (button2 != null) button2.IsEnabled = App.webBrowser.CanGoForward;
+            var forwardButton = thisInstance.ApplicationBar.Buttons[1] as ApplicationBarIconButton;
+            if (forwardButton != null) forwardButton.IsEnabled = App.webBrowser.CanGoForward;
             
         }
     }

@@ -36,27 +36,27 @@ namespace zMWebBrowser8
             }
             else
             {
-                var chkbox1 = (CheckBox)FindName("IsScriptEnabledChk");
-                var chkbox2 = (CheckBox)FindName("IsGeolocationEnabledChk");
+                var scriptCheckBox = (CheckBox)FindName("IsScriptEnabledChk");
+                var geolocationCheckBox = (CheckBox)FindName("IsGeolocationEnabledChk");
 
-                if (chkbox1 != null)
+                if (scriptCheckBox != null)
                 {
                     if (App.webBrowser.IsScriptEnabled)
                     {
-                        SetCheckBoxChecked(chkbox1, true);
+                        SetCheckBoxChecked(scriptCheckBox, true);
 
                     }
                     else
                     {
-                        SetCheckBoxChecked(chkbox1, false);
-                        SetCheckBoxChecked(chkbox2, false);
-                        chkbox2.IsEnabled = false;
+                        SetCheckBoxChecked(scriptCheckBox, false);
+                        SetCheckBoxChecked(geolocationCheckBox, false);
+                        geolocationCheckBox.IsEnabled = false;
                     }
                 }
 
-                if (chkbox2 != null)
+                if (geolocationCheckBox != null)
                 {
-                    SetCheckBoxChecked(chkbox2, App.webBrowser.IsGeolocationEnabled);
+                    SetCheckBoxChecked(geolocationCheckBox, App.webBrowser.IsGeolocationEnabled);
                 }
             }
 
@@ -74,7 +74,7 @@ namespace zMWebBrowser8
 
         private void SetScriptEnabled_Value(object sender, RoutedEventArgs e)
         {
-            var chkbox2 = (CheckBox)FindName("IsGeolocationEnabledChk");
+            var geolocationCheckBox = (CheckBox)FindName("IsGeolocationEnabledChk");
 
             if (App.webBrowser.IsScriptEnabled)
             {
@@ -83,16 +83,16 @@ namespace zMWebBrowser8
                 // Can't have Geolocation Enabled without ScriptEnabled
                 // if user changes turn 'GeoLoc' off
 
-                if (chkbox2 != null)
+                if (geolocationCheckBox != null)
                 {
-                    chkbox2.IsChecked = false;
-                    chkbox2.IsEnabled = false;
+                    geolocationCheckBox.IsChecked = false;
+                    geolocationCheckBox.IsEnabled = false;
                 }
             }
             else
             {
                 App.webBrowser.IsScriptEnabled = true;
-                chkbox2.IsEnabled = true;
+                geolocationCheckBox.IsEnabled = true;
             }
 
             var checkBox = (CheckBox)FindName("IsScriptEnabledChk");
